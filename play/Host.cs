@@ -137,12 +137,11 @@ public static class Host
     static SoundManager Sounds(GameObject g, params (string name, int type)[] sounds) =>
         Add<SoundManager>(g, "audioList", sounds.Select(s => new AudioCombo { audio = Make(s.name, parent: g).AddComponent<AudioSource>(), soundType = s.type }).ToList());
 
-    static GameObject Button(string name, GameObject panel, float y, Func<GameObject, Action> wire)
+    static void Button(string name, GameObject panel, float y, Func<GameObject, Action> wire)
     {
         var g = Make(name, 0, y, panel);
         Text(g, name);
         buttons[name] = (g, wire(g));
-        return g;
     }
 
     static void Slider(string name, GameObject panel, float y, Func<GameObject, Action> wire)
