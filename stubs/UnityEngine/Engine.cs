@@ -51,7 +51,7 @@ namespace UnityEngine
                     WaitForFixedUpdate => fixedStep,
                     _ => true
                 };
-                if (!r.owner || (go && !r.Step())) routines.Remove(r);
+                if (go && !r.Step()) routines.Remove(r);
             }
             if (fixedStep) Rigidbody2D.Simulate(step * Time.timeScale);
 

@@ -37,7 +37,7 @@ namespace UnityEngine
     }
 
     public enum RigidbodyConstraints2D { None = 0, FreezeAll = 7 }
-    public enum ForceMode2D { Force, Impulse }
+    public enum ForceMode2D { Impulse }
 
     // A body that is neither kinematic nor frozen falls and moves by its velocity at each fixed step.
     public class Rigidbody2D : Component
