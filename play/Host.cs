@@ -20,6 +20,7 @@ public static class Host
 
     public static void Main()
     {
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         Application.quitting += () => quit = true;
         Start();
         string line;
@@ -90,14 +91,14 @@ public static class Host
         foreach (var g in Object.FindObjectsOfType<GameObject>())
         {
             var t = g.transform;
-            var shown = string.Create(CultureInfo.InvariantCulture, $"{g.name} ({t.position.x:0.##}, {t.position.y:0.##})");
+            var shown = $"{g.name} ({t.position.x:0.##}, {t.position.y:0.##})";
             var z = t.eulerAngles.z;
-            if (z > 0.05f && z < 359.95f) shown += string.Create(CultureInfo.InvariantCulture, $" turned {z:0.#}");
-            if (t.localScale.x != 1 || t.localScale.y != 1) shown += string.Create(CultureInfo.InvariantCulture, $" scaled ({t.localScale.x:0.##}, {t.localScale.y:0.##})");
+            if (z > 0.05f && z < 359.95f) shown += $" turned {z:0.#}";
+            if (t.localScale.x != 1 || t.localScale.y != 1) shown += $" scaled ({t.localScale.x:0.##}, {t.localScale.y:0.##})";
             var text = g.GetComponent<TMP_Text>();
             if (text && text.color.a > 0) shown += $" \"{text.text}\"";
             if (g.GetComponent<Image>() is Image image && image) shown += $" [{image.sprite?.name}]";
-            if (g.GetComponent<Slider>() is Slider s && s) shown += string.Create(CultureInfo.InvariantCulture, $" = {s.value:0.###}");
+            if (g.GetComponent<Slider>() is Slider s && s) shown += $" = {s.value:0.###}";
             Console.WriteLine(shown);
         }
     }

@@ -65,6 +65,7 @@ namespace UnityEngine
                 foreach (var g in GameObject.scene.Where(g => g.transform.parent is null && !g.kept).ToList()) Remove(g);
                 SceneManager.builders[name]();
             }
+            routines.RemoveAll(r => !r.owner);
         }
 
         // For the host and tests: an empty scene, as when the program starts.
@@ -87,7 +88,6 @@ namespace UnityEngine
                 GameObject.scene.Remove(g);
             }
             root.transform.parent?.children.Remove(root.transform);
-            routines.RemoveAll(r => !r.owner);
         }
 
         static void Call(MonoBehaviour b, string method) =>
