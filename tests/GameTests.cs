@@ -216,6 +216,11 @@ public class GameTests
         Run("press Space", "wait 6.5");
         Assert.Equal("Your knife was too big!", Text("reasoning"));
         Assert.Equal("bowl_break", Find<Animator>("bowl").state);
+
+        Run("click retry");
+        Object.Destroy(Find<GameObject>("Meta"));
+        Run("wait 0.1", "press Space", "wait 6");
+        Assert.True(Handle.position.y > 10);
     }
 
     [Fact]
@@ -228,6 +233,12 @@ public class GameTests
         Run("wait 6");
         Assert.Equal("The fruit piled up!", Text("reasoning"));
         Assert.Equal("Score: 1", Text("score"));
+
+        Run("click retry", "wait 0.1");
+        Object.Destroy(Find<GameObject>("Meta"));
+        Drag("part1", Handle.position);
+        Run("press Space", "wait 15");
+        Assert.True(Find<ObjectLine>("conveyor").gameEnded);
     }
 
     [Fact]

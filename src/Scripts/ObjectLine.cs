@@ -203,7 +203,11 @@ public class ObjectLine : MonoBehaviour
             endScreen.changeScreen(3);
             soundManager.playSound(1);
             musicPlayer.GetComponent<AudioSource>().Stop();
-            metaManager.GetComponent<GameStateManager>().EndGame();
+            gameEnded = true;
+            if (metaManager)
+            {
+                metaManager.GetComponent<GameStateManager>().EndGame();
+            }
         }
 
     }

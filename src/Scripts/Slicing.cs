@@ -47,13 +47,19 @@ public class Slicing : MonoBehaviour
         else if (nextSize > ownSize)
         {
             GameObject metaManager = GameObject.FindGameObjectWithTag("Meta");
-            metaManager.GetComponent<GameStateManager>().EndGame();
+            if (metaManager)
+            {
+                metaManager.GetComponent<GameStateManager>().EndGame();
+            }
             StartCoroutine(MoveKnife(3));
         }
         else
         {
             GameObject metaManager = GameObject.FindGameObjectWithTag("Meta");
-            metaManager.GetComponent<GameStateManager>().EndGame();
+            if (metaManager)
+            {
+                metaManager.GetComponent<GameStateManager>().EndGame();
+            }
             StartCoroutine(MoveKnife(2));
         }
     }
