@@ -25,12 +25,10 @@ public class Knife : MonoBehaviour
         part.transform.localRotation = Quaternion.identity;
         size += part.GetComponent<KnifePart>().partSize;
         Collider2D tipCollider = tipObject.GetComponent<Collider2D>();
-        Vector2 newTransform;
         Collider2D partCollider = part.GetComponent<Collider2D>();
         float totalExtent = tipCollider.bounds.extents.y + partCollider.bounds.extents.y;
-        newTransform = new Vector2(tipObject.transform.position.x, tipObject.transform.position.y + totalExtent);
 
-        part.transform.position = newTransform;
+        part.transform.position = new Vector2(tipObject.transform.position.x, tipObject.transform.position.y + totalExtent);
 
         partList.Add(part);
 
@@ -47,12 +45,12 @@ public class Knife : MonoBehaviour
             partList.Remove(part);
             part.transform.parent = null;
             List<GameObject> tempList = new List<GameObject>(partList);
-            foreach (GameObject z in partList)
+            foreach (GameObject obj in partList)
             {
-                if (z != gameObject)
+                if (obj != gameObject)
                 {
-                    z.GetComponent<KnifePart>().connected = false;
-                    size -= z.GetComponent<KnifePart>().partSize;
+                    obj.GetComponent<KnifePart>().connected = false;
+                    size -= obj.GetComponent<KnifePart>().partSize;
 
                 }
             }
@@ -60,11 +58,11 @@ public class Knife : MonoBehaviour
             tempList.Remove(gameObject);
             partList.Add(this.gameObject);
             UpdateTip();
-            foreach (GameObject z in tempList)
+            foreach (GameObject obj in tempList)
             {
-                Attach(z);
+                Attach(obj);
                 UpdateTip();
-                z.GetComponent<KnifePart>().connected = true;
+                obj.GetComponent<KnifePart>().connected = true;
 
             }
 
