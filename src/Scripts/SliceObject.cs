@@ -36,18 +36,18 @@ public class SliceObject : MonoBehaviour
         front.GetComponent<Rigidbody2D>().constraints = RigidbodyConstraints2D.None;
         back.GetComponent<Rigidbody2D>().constraints = RigidbodyConstraints2D.None;
 
-        float backRandomX = Random.Range(-0.5f, 0.5f);
-        float backRandomY = Random.Range(1f, 2);
-        float backRandomRot = Random.Range(-2f, 2f);
         float frontRandomX = Random.Range(-0.5f, 0.5f);
         float frontRandomY = Random.Range(1f, 2);
         float frontRandomRot = Random.Range(-2f, 2f);
+        float backRandomX = Random.Range(-0.5f, 0.5f);
+        float backRandomY = Random.Range(1f, 2);
+        float backRandomRot = Random.Range(-2f, 2f);
 
-        front.GetComponent<Rigidbody2D>().AddForce(new Vector2(backRandomX, backRandomY), ForceMode2D.Impulse);
-        back.GetComponent<Rigidbody2D>().AddForce(new Vector2(frontRandomX, frontRandomY), ForceMode2D.Impulse);
+        front.GetComponent<Rigidbody2D>().AddForce(new Vector2(frontRandomX, frontRandomY), ForceMode2D.Impulse);
+        back.GetComponent<Rigidbody2D>().AddForce(new Vector2(backRandomX, backRandomY), ForceMode2D.Impulse);
 
-        front.GetComponent<Rigidbody2D>().AddTorque(backRandomRot, ForceMode2D.Impulse);
-        back.GetComponent<Rigidbody2D>().AddTorque(frontRandomRot, ForceMode2D.Impulse);
+        front.GetComponent<Rigidbody2D>().AddTorque(frontRandomRot, ForceMode2D.Impulse);
+        back.GetComponent<Rigidbody2D>().AddTorque(backRandomRot, ForceMode2D.Impulse);
 
     }
 
