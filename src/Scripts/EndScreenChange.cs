@@ -25,24 +25,21 @@ public class EndScreenChange : MonoBehaviour
 
         if (failNum == 1)
         {
-            string chosenString = pickFlavor(smallFlavor);
             image.sprite = smallFailSprite;
-            flavor.text = chosenString;
+            flavor.text = pickFlavor(smallFlavor);
             reasoning.text = smallReasoning;
 
         }
         if (failNum == 2)
         {
-            string chosenString = pickFlavor(bigFlavor);
             image.sprite = bigFailSprite;
-            flavor.text = chosenString;
+            flavor.text = pickFlavor(bigFlavor);
             reasoning.text = bigReasoning;
         }
         if(failNum == 3)
         {
-            string chosenString = pickFlavor(longFlavor);
             image.sprite = longFailSprite;
-            flavor.text = chosenString;
+            flavor.text = pickFlavor(longFlavor);
             reasoning.text = longReasoning;
         }
     }

@@ -15,8 +15,7 @@ public class SoundManager : MonoBehaviour
         {
             tempAudio.volume = SettingsManager.sfxVolume;
 
-            float pitchUpdate = Random.Range(.95f, 1.05f);
-            tempAudio.pitch = pitchUpdate;
+            tempAudio.pitch = Random.Range(.95f, 1.05f);
         }
 
         if (soundType == 2)
